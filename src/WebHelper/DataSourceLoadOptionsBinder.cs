@@ -1,5 +1,6 @@
 using DevExtreme.AspNet.Data;
 using DevExtreme.AspNet.Data.Helpers;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 
 namespace zenvavo.WebHelper;
