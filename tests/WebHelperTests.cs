@@ -26,13 +26,18 @@ public class WebHelperTests(WebApplicationFactory<Program> factory) : IClassFixt
         Assert.Equal(HttpStatusCode.OK, (await _client.GetAsync("/api/items/GetData?key=example-key")).StatusCode);
     }
 
-    static async Task<int> InvokeKeyValidator(Dictionary<string, string?> settings, string path, string query)
+    static ApiUserKeyValidatorsMiddleware KeyValidator(IConfiguration configuration) =>
+        new(context => { context.Response.StatusCode = StatusCodes.Status204NoContent; return Task.CompletedTask; }, configuration);
+
+    static Task<int> InvokeKeyValidator(Dictionary<string, string?> settings, string path, string query) =>
+        InvokeKeyValidator(KeyValidator(new ConfigurationBuilder().AddInMemoryCollection(settings).Build()), path, query);
+
+    static async Task<int> InvokeKeyValidator(ApiUserKeyValidatorsMiddleware middleware, string path, string query)
     {
         var context = new DefaultHttpContext();
         context.Request.Path = path;
         context.Request.QueryString = new QueryString(query);
-        RequestDelegate next = _ => { context.Response.StatusCode = StatusCodes.Status204NoContent; return Task.CompletedTask; };
-        await new ApiUserKeyValidatorsMiddleware(next, new ConfigurationBuilder().AddInMemoryCollection(settings).Build()).Invoke(context);
+        await middleware.Invoke(context);
         return context.Response.StatusCode;
     }
 
@@ -46,6 +51,29 @@ public class WebHelperTests(WebApplicationFactory<Program> factory) : IClassFixt
         Dictionary<string, string?> both = new() { ["AppConfiguration:ApiKey"] = "single", ["AppConfiguration:ApiKeys:0"] = "listed" };
         Assert.Equal(204, await InvokeKeyValidator(both, "/x", "?key=single"));
         Assert.Equal(401, await InvokeKeyValidator(both, "/x", "?key=listed"));
+    }
+
+    class SlowConfiguration : ConfigurationProvider, IConfigurationSource
+    {
+        public readonly ManualResetEventSlim Reading = new(), Release = new();
+        public SlowConfiguration() => Data["AppConfiguration:ApiKey"] = "single";
+        public IConfigurationProvider Build(IConfigurationBuilder builder) => this;
+        public override bool TryGet(string key, out string? value) { Reading.Set(); Release.Wait(); return base.TryGet(key, out value); }
+    }
+
+    [Fact]
+    public async Task A_request_arriving_while_the_keys_load_waits_for_them()
+    {
+        var configuration = new SlowConfiguration();
+        ApiUserKeyValidatorsMiddleware middleware = KeyValidator(new ConfigurationBuilder().Add(configuration).Build());
+
+        Task<int> first = Task.Run(() => InvokeKeyValidator(middleware, "/x", "?key=single"));
+        configuration.Reading.Wait();
+        Task<int> second = Task.Run(() => InvokeKeyValidator(middleware, "/x", "?key=single"));
+        await Task.WhenAny(second, Task.Delay(200));
+        configuration.Release.Set();
+
+        Assert.Equal([204, 204], await Task.WhenAll(first, second) as IEnumerable<int>);
     }
 
     [Fact]

@@ -19,25 +19,28 @@ public class ApiUserKeyValidatorsMiddleware
     {
         get
         {
-            if (!_keysInitialized)
+            lock (_apiKeys)
             {
-                _keysInitialized = true;
-                // A single ApiKey setting wins; the ApiKeys list is read only when ApiKey is null
-                // or empty.
-                string? singleKey = _configuration.GetSection("AppConfiguration")["ApiKey"];
-                if (!string.IsNullOrEmpty(singleKey))
+                if (!_keysInitialized)
                 {
-                    _apiKeys.Add(singleKey);
+                    _keysInitialized = true;
+                    // A single ApiKey setting wins; the ApiKeys list is read only when ApiKey is null
+                    // or empty.
+                    string? singleKey = _configuration.GetSection("AppConfiguration")["ApiKey"];
+                    if (!string.IsNullOrEmpty(singleKey))
+                    {
+                        _apiKeys.Add(singleKey);
+                    }
+                    else
+                    {
+                        // A list entry with no value is added as an empty string.
+                        foreach (string value in _configuration.GetSection("AppConfiguration").GetSection("ApiKeys")
+                                     .GetChildren().Select(c => c.Value ?? "").ToArray())
+                            _apiKeys.Add(value);
+                    }
                 }
-                else
-                {
-                    // A list entry with no value is added as an empty string.
-                    foreach (string value in _configuration.GetSection("AppConfiguration").GetSection("ApiKeys")
-                                 .GetChildren().Select(c => c.Value ?? "").ToArray())
-                        _apiKeys.Add(value);
-                }
+                return _apiKeys;
             }
-            return _apiKeys;
         }
     }
 
