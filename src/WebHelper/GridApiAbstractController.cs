@@ -1,3 +1,4 @@
+using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
@@ -19,7 +20,7 @@ public class GridApiAbstractController : ControllerBase
         _httpContextAccessor = httpContextAccessor;
             
         // A missing context, user or claim leaves UserName null, with no empty-string fallback.
-        UserName = _httpContextAccessor?.HttpContext?.User?.FindFirst("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value;
+        UserName = _httpContextAccessor?.HttpContext?.User?.FindFirst(ClaimTypes.NameIdentifier)?.Value;
         _configuration = configuration;
     }
         

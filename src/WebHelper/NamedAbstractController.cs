@@ -1,3 +1,4 @@
+using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
@@ -22,7 +23,7 @@ public abstract class NamedAbstractController : Controller
     /// Gives an empty string when there is no context, user or name claim, so views never receive
     /// null.
     /// </summary>
-    public string ContextUserName => HttpContextAccessor?.HttpContext?.User?.FindFirst("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value ?? "";
+    public string ContextUserName => HttpContextAccessor?.HttpContext?.User?.FindFirst(ClaimTypes.NameIdentifier)?.Value ?? "";
         
     public NamedAbstractController(IHttpContextAccessor httpContextAccessor)
     {

@@ -1,3 +1,4 @@
+using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -18,7 +19,7 @@ public abstract class NamedAbstractPageModel : PageModel
     /// <summary>
     /// Falls back to an empty string when there is no context, user or name claim.
     /// </summary>
-    public string ContextUserName => HttpContextAccessor?.HttpContext?.User?.FindFirst("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value ?? "";
+    public string ContextUserName => HttpContextAccessor?.HttpContext?.User?.FindFirst(ClaimTypes.NameIdentifier)?.Value ?? "";
 
     public NamedAbstractPageModel(IHttpContextAccessor httpContextAccessor)
     {
