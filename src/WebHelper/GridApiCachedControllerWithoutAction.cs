@@ -27,16 +27,16 @@ public abstract class GridApiCachedControllerWithoutAction<T>(IHttpContextAccess
         // Reloads when caching is off, when the entry is missing or has expired, or when a
         // subclass asks for a refresh.
         if (!cache ||
-            !_memoryCache.TryGetValue(GridMemoryCacheName, out List<T>? parameters) ||
+            !_memoryCache.TryGetValue(GridMemoryCacheName, out List<T>? records) ||
             CheckIfUpdateNeeded()
            )
         {
             LastUpdated = DateTime.Now;
-            parameters = GetDataDb().ToList();
+            records = GetDataDb().ToList();
             // Each reload replaces the entry with a fresh five-minute absolute expiry.
-            _memoryCache.Set(GridMemoryCacheName, parameters, new MemoryCacheEntryOptions().SetAbsoluteExpiration(TimeSpan.FromMinutes(5)));
+            _memoryCache.Set(GridMemoryCacheName, records, new MemoryCacheEntryOptions().SetAbsoluteExpiration(TimeSpan.FromMinutes(5)));
         }
-        return parameters!;
+        return records!;
     }
 
     [NonAction]
