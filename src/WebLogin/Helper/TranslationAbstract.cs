@@ -18,7 +18,7 @@ public abstract class TranslationAbstract
     /// <summary>
     /// An unknown key gives an empty string instead of throwing.
     /// </summary>
-    public string this[string stringindex] => _values.TryGetValue((SelectedLanguage, stringindex), out string cresult) ? cresult : "";
+    public string this[string key] => _values.TryGetValue((SelectedLanguage, key), out string value) ? value : "";
         
     public enum Language
     {
