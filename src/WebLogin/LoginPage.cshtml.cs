@@ -53,11 +53,11 @@ namespace zenvavo.WebLogin
         {
             if (string.IsNullOrEmpty(login))
             {
-                return (Ok(Translation["loginempty"]));
+                return Ok(Translation["loginempty"]);
             }
             if (string.IsNullOrEmpty(password))
             {
-                return (Ok(Translation["passwordempty"]));
+                return Ok(Translation["passwordempty"]);
             }
 
             if (ModelState.IsValid &&
@@ -74,10 +74,10 @@ namespace zenvavo.WebLogin
                     IsPersistent = rememberme ?? false,
                     ExpiresUtc = DateTime.UtcNow.AddDays(30),
                 });
-                return (Ok("ok"));
+                return Ok("ok");
             }
 
-            return (Ok(Translation["loginpassincorrect"]));
+            return Ok(Translation["loginpassincorrect"]);
         }
 
         private string GetRequestIp()

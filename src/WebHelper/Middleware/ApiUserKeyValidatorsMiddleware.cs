@@ -35,7 +35,7 @@ public class ApiUserKeyValidatorsMiddleware
                     {
                         // A list entry with no value is added as an empty string.
                         foreach (string value in _configuration.GetSection("AppConfiguration").GetSection("ApiKeys")
-                                     .GetChildren().Select(c => c.Value ?? "").ToArray())
+                                     .GetChildren().Select(c => c.Value ?? ""))
                             _apiKeys.Add(value);
                     }
                 }
