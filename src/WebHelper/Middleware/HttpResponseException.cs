@@ -1,3 +1,5 @@
+using Microsoft.AspNetCore.Http;
+
 namespace zenvavo.WebHelper.Middleware;
 
 /// <summary>
@@ -13,5 +15,5 @@ public class HttpResponseException : Exception
     /// <summary>
     /// Gets or sets HTTP status code of the response
     /// </summary>
-    public int Status { get; set; } = 500;
+    public int Status { get; set; } = StatusCodes.Status500InternalServerError;
 }
